@@ -1,0 +1,43 @@
+using System;
+
+namespace MovieModel.Model.Common
+{
+    /// <summary>
+    /// Carries the item that was added.
+    /// </summary>
+    public class ItemAddedEventArgs<T> : EventArgs
+    {
+        public readonly T AddedItem;
+
+        public ItemAddedEventArgs(T addedItem)
+        {
+            AddedItem = addedItem;
+        }
+    }
+
+    /// <summary>
+    /// Carries the removed item; the constructor parameter name does not match what it holds.
+    /// </summary>
+    public class ItemRemovedEventArgs<T> : EventArgs
+    {
+        public readonly T RemovedItem;
+
+        public ItemRemovedEventArgs(T addedItem)
+        {
+            RemovedItem = addedItem;
+        }
+    }
+
+    /// <summary>
+    /// Carries the item whose fields changed.
+    /// </summary>
+    public class ItemUpdatedEventArgs<T> : EventArgs
+    {
+        public readonly T UpdatedItem;
+
+        public ItemUpdatedEventArgs(T updatedItem)
+        {
+            UpdatedItem = updatedItem;
+        }
+    }
+}

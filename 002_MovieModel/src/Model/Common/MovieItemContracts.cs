@@ -1,0 +1,9 @@
+namespace MovieModel.Model.Common
+{
+    /// <summary>
+    /// Adds nothing to MovieItem.
+    /// </summary>
+    public abstract class MovieItemContracts : MovieItem
+    {
+    }
+}
