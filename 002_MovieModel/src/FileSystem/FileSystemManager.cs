@@ -63,17 +63,17 @@ public class FileSystemManager : Manager {
 	
 	/// <summary>
 	/// Deletes every file in the image folder whose full path, compared as an exact string, is
-	/// neither a movie's ImageLocation nor its ThumbnailLocation. Delete failures are ignored so
-	/// the import goes on.
+	/// neither the ImageLocation nor the ThumbnailLocation of a movie, tag, person or company.
+	/// Delete failures are ignored so the import goes on.
 	/// </summary>
 	private void RemoveDanglingFiles() {
 		var fileHash = new HashSet<string>();
 		foreach (var file in ImageDirectory.GetFiles()) {
 			fileHash.Add(file.FullName);
 		}
-		foreach (var movie in Movies.Values) {
-			if (movie.ImageLocation != null) fileHash.Remove(movie.ImageLocation);
-			if (movie.ThumbnailLocation != null) fileHash.Remove(movie.ThumbnailLocation);
+		foreach (var item in Movies.Values.Concat<IImageItem>(Tags.Values).Concat(People.Values).Concat(Companies.Values)) {
+			if (item.ImageLocation != null) fileHash.Remove(item.ImageLocation);
+			if (item.ThumbnailLocation != null) fileHash.Remove(item.ThumbnailLocation);
 		}
 		foreach (var filePath in fileHash) {
 			try {

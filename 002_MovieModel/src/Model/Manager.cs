@@ -94,21 +94,21 @@ public abstract class Manager {
 	
 	public IEnumerable<Tag> GetAndAddTags(IEnumerable<Tuple<int?, string>> tags) {
 		bool anyAdded;
-		var ret = GetAndAddItems(tags, Tags, TagAdded, out anyAdded);
+		var ret = GetAndAddItems(tags, Tags, TagAdded, TagUpdated, out anyAdded);
 		if (anyAdded) SaveTags();
 		return ret;
 	}
 	
 	public IEnumerable<Company> GetAndAddCompanies(IEnumerable<Tuple<int?, string>> companies) {
 		bool anyAdded;
-		var ret = GetAndAddItems(companies, Companies, CompanyAdded, out anyAdded);
+		var ret = GetAndAddItems(companies, Companies, CompanyAdded, CompanyUpdated, out anyAdded);
 		if (anyAdded) SaveCompanies();
 		return ret;
 	}
 
 	public IEnumerable<Person> GetAndAddPeople(IEnumerable<Tuple<int?, string>> people) {
 		bool anyAdded;
-		var ret = GetAndAddItems(people, People, PersonAdded, out anyAdded);
+		var ret = GetAndAddItems(people, People, PersonAdded, PersonUpdated, out anyAdded);
 		if (anyAdded) SavePeople();
 		return ret;
 	}
@@ -118,7 +118,7 @@ public abstract class Manager {
 	/// name become two items. A non-null id must already be a key in dict, or the lookup throws.
 	/// Results keep input order. Saving is left to the caller through anyAdded.
 	/// </summary>
-	private static IEnumerable<T> GetAndAddItems<T>(IEnumerable<Tuple<int?, string>> tuples, IDictionary<int, T> dict, EventHandler<ItemAddedEventArgs<T>> addEvent, out bool anyAdded)
+	private static IEnumerable<T> GetAndAddItems<T>(IEnumerable<Tuple<int?, string>> tuples, IDictionary<int, T> dict, EventHandler<ItemAddedEventArgs<T>> addEvent, EventHandler<ItemUpdatedEventArgs<MovieItem<T>>> updated, out bool anyAdded)
 		where T:MovieItem<T>, new()
 	{
 		anyAdded = false;
@@ -131,6 +131,7 @@ public abstract class Manager {
 				var newItem = new T() {Id = nextId++, Name = i.Item2};
 				anyAdded = true;
 				dict[newItem.Id] = newItem;
+				newItem.ItemUpdated += updated;
 				// The sender is null because this method is static.
 				if (addEvent != null) addEvent(null, new ItemAddedEventArgs<T>(newItem));
 				ret.Add(newItem);

@@ -1,0 +1,14 @@
+using System;
+
+namespace MovieModel.Common {
+/// <summary>
+/// An error whose message is meant to be shown to the user as it is.
+/// </summary>
+public class UserFriendlyException : Exception {
+	public UserFriendlyException(string message) : base(message) {
+	}
+
+	public UserFriendlyException(string message, Exception inner) : base(message, inner) {
+	}
+}
+}

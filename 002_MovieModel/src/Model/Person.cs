@@ -1,0 +1,8 @@
+using MovieModel.Model.Common;
+
+namespace MovieModel.Model
+{
+    public class Person : DefaultImageMovieItem<Person>
+    {
+    }
+}
