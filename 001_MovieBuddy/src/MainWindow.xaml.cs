@@ -10,7 +10,6 @@ using System.IO;
 using MovieModel.Common;
 using MovieModel.Model;
 using MovieModel.Model.Common;
-using MovieModel.Import;
 using MovieBuddy.Dialogs;
 using MovieBuddy.Views;
 using MovieBuddy.Views.TriViews;
@@ -25,8 +24,6 @@ using System.Windows.Threading;
 using System.Threading;
 using MovieBuddy.Events;
 using MovieBuddy.Helpers;
-using MovieModel.Util;
-using MovieModel.Model.Playlist;
 using MovieModel.Search;
 
 
@@ -232,6 +229,11 @@ namespace MovieBuddy
 					Free = new[] { searchText }
 				};
 			}
+		}
+
+		private void MSTBTestClick(object sender, RoutedEventArgs e)
+		{
+			new MovieBuddy.Controls.MSTB.MSTBTest().Show();
 		}
 
 		private void MediaPlayersMenuClick(object sender, RoutedEventArgs e)

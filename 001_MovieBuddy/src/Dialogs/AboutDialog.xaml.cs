@@ -1,3 +1,4 @@
+using MovieModel.FileSystem;
 using MovieModel.Model;
 using System.Windows;
 
@@ -15,7 +16,7 @@ namespace MovieBuddy.Dialogs
         public AboutDialog(Manager manager)
         {
             InitializeComponent();
-            dataFolderLabel.Text = manager.Directory.FullName;
+            dataFolderLabel.Text = ((FileSystemManager)manager).Directory.FullName;
         }
     }
 }

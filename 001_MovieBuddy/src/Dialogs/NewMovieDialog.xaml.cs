@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using KewlStuff.Events;
 using MovieBuddy.Controls;
 using MovieBuddy.Helpers;
-using MovieModel.Model.Interfaces;
 using MovieBuddy.Controls.MSTB;
 
 namespace MovieBuddy.Dialogs

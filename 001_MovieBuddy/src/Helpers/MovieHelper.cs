@@ -1,7 +1,6 @@
 using KewlStuff.Extensions;
 using MovieModel.Model;
 using MovieModel.Model.Common;
-using MovieModel.Parsing;
 using System;
 using System.Collections.Generic;
 using System.IO;

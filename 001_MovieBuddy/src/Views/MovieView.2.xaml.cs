@@ -6,7 +6,6 @@ using MovieModel.Model.Common;
 using MovieModel.Search;
 using MovieModel.Model;
 using MovieBuddy.Views.MovieListView;
-using MovieModel.Util;
 
 namespace MovieBuddy.Views
 {

@@ -1,5 +1,4 @@
 using MovieModel.Model;
-using MovieBuddy.Views.MovieDetailView;
 using System.Windows;
 using System.Windows.Controls;
 using MovieBuddy.Events;

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MovieBuddy
+{
+	public partial class App : Application
+	{
+	}
+}

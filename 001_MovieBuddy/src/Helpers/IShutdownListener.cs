@@ -1,0 +1,5 @@
+namespace MovieBuddy.Helpers {
+	public interface IShutdownListener {
+		void Shutdown();
+	}
+}
