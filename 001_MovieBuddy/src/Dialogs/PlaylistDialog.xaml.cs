@@ -163,7 +163,7 @@ namespace MovieBuddy.Dialogs
             }
             else
             {
-                pi = new ProcessStartInfo(movie.MovieFile.FullName);
+                pi = new ProcessStartInfo(movie.MovieFile.FullName) { UseShellExecute = true };
             }
             Process process = Process.Start(pi);
             // A null process gives nothing to wait on, so this movie will not advance to the next

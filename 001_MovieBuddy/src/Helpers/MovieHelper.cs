@@ -135,7 +135,7 @@ namespace MovieBuddy.Helpers {
 					//Movie not used yet, add it?
 					if (fileInfo.Extension.Length > 0 && validExtensions.Contains(fileInfo.Extension.Substring(1).ToLower())) {
 						//we got a movie file, woo!
-						var m = Movie.CreateNewMovie(CleanMovieTitle(fileInfo.Name).Substring(0, fileInfo.Name.LastIndexOf('.')));
+						var m = Movie.CreateNewMovie(GetMovieTitleFromFile(fileInfo));
 						// Attaching fileInfo here is what lets the MovieAdded handler record the
 						// path once AddMovie runs.
 						m.Update(m.Name, null, null, null, null, null, new Tag[] { }, new Company[] { }, new MoviePart[] { }, fileInfo);

@@ -71,9 +71,9 @@ namespace MovieBuddy.Views.TriViews
             string thumbnailLocation = person.ThumbnailLocation;
             string imageLocation = person.ImageLocation;
 
-            // Only a changed path is imported; an unchanged one keeps the existing image and
-            // thumbnail.
-            if (e.Image != person.ImageLocation)
+            // Only a changed, non-empty path is imported; an empty or unchanged one keeps the
+            // existing image and thumbnail.
+            if (!String.IsNullOrEmpty(e.Image) && e.Image != person.ImageLocation)
             {
                 var request = new Manager.ThumbnailRequest(null, 61);
                 imageLocation = Manager.ImportFile(new System.IO.FileInfo(e.Image), request).FullName;
