@@ -9,32 +9,13 @@ namespace MovieModel.Model
 {
     public class Movie : ImageMovieItem<Movie>
     {
-        private IEnumerable<Tag> _tags = new Tag[0];
-        private IEnumerable<Company> _companies = new Company[0];
-        private IEnumerable<MoviePart> _people = new MoviePart[0];
-
         public FileInfo MovieFile { get; internal set; }
         public int? Runtime { get; internal set; }
         public int? Year { get; internal set; }
         public string Description { get; internal set; }
-
-        public IEnumerable<Tag> Tags
-        {
-            get { return _tags; }
-            internal set { _tags = value; }
-        }
-
-        public IEnumerable<Company> Companies
-        {
-            get { return _companies; }
-            internal set { _companies = value; }
-        }
-
-        public IEnumerable<MoviePart> People
-        {
-            get { return _people; }
-            internal set { _people = value; }
-        }
+        public IEnumerable<Tag> Tags { get; internal set; } = new Tag[0];
+        public IEnumerable<Company> Companies { get; internal set; } = new Company[0];
+        public IEnumerable<MoviePart> People { get; internal set; } = new MoviePart[0];
 
         /// <summary>
         /// The movie has Id 0 until the manager adds it.

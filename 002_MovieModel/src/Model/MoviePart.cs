@@ -7,13 +7,11 @@ namespace MovieModel.Model
     {
         public Person Person { get; private set; }
         public Role Role { get; private set; }
-        public Movie Movie { get; private set; }
 
         public MoviePart(Person person, Role role, Movie movie)
         {
             Person = person;
             Role = role;
-            Movie = movie;
         }
     }
 }
