@@ -24,17 +24,6 @@ namespace MovieBuddy.Tests
             return Tuple.Create<int?, string>(null, name);
         }
 
-        private Movie AddMovie(string name, string description, string[] tags, string[] people, string[] companies)
-        {
-            var manager = library.Manager;
-            var movie = Movie.CreateNewMovie(name);
-            var parts = manager.GetAndAddPeople(people.Select(New)).Select(p => new MoviePart(p, Role.Actor, movie)).ToList();
-            movie.Update(name, null, null, 1999, 136, description, manager.GetAndAddTags(tags.Select(New)),
-                manager.GetAndAddCompanies(companies.Select(New)), parts, library.MakeFile(name + ".avi"));
-            manager.AddMovie(movie);
-            return movie;
-        }
-
         [Fact]
         public void NewLibraryLoadsEmpty()
         {
@@ -95,7 +84,7 @@ namespace MovieBuddy.Tests
         [Fact]
         public void EditsAreOnDiskAfterReload()
         {
-            var movie = AddMovie("Alien", "In space", new[] { "Horror" }, new[] { "Sigourney" }, new string[0]);
+            var movie = library.AddMovie("Alien", "In space", new[] { "Horror" }, new[] { "Sigourney" }, new string[0]);
             library.Manager.Tags.Values.Single().Update("Scary", "tag.jpg", "tag_thumb.jpg");
             library.Manager.People.Values.Single().Update("Sigourney Weaver", null, null);
             movie.Update("Aliens", null, null, 1986, null, null, movie.Tags, movie.Companies, movie.People, movie.MovieFile);
@@ -116,7 +105,7 @@ namespace MovieBuddy.Tests
         [Fact]
         public void DeletedMovieIsGoneAfterReload()
         {
-            var movie = AddMovie("Alien", null, new string[0], new string[0], new string[0]);
+            var movie = library.AddMovie("Alien", null, new string[0], new string[0], new string[0]);
             Movie removed = null;
             library.Manager.MovieRemoved += (s, e) => removed = e.RemovedItem;
 

@@ -14,26 +14,13 @@ namespace MovieBuddy.Tests
 
         public SearchTests()
         {
-            matrix = Add("The Matrix", "A hacker learns the truth", "Sci-Fi", "Keanu Reeves");
-            alien = Add("Alien", "Nostromo crew", "Horror", "Sigourney Weaver");
+            matrix = library.AddMovie("The Matrix", "A hacker learns the truth", new[] { "Sci-Fi" }, new[] { "Keanu Reeves" }, new string[0]);
+            alien = library.AddMovie("Alien", "Nostromo crew", new[] { "Horror" }, new[] { "Sigourney Weaver" }, new string[0]);
         }
 
         public void Dispose()
         {
             library.Dispose();
-        }
-
-        private Movie Add(string name, string description, string tag, string person)
-        {
-            var manager = library.Manager;
-            var movie = Movie.CreateNewMovie(name);
-            var people = manager.GetAndAddPeople(new[] { Tuple.Create<int?, string>(null, person) })
-                .Select(p => new MoviePart(p, Role.Actor, movie)).ToList();
-            movie.Update(name, null, null, null, null, description,
-                manager.GetAndAddTags(new[] { Tuple.Create<int?, string>(null, tag) }), new Company[0], people,
-                library.MakeFile(name + ".avi"));
-            manager.AddMovie(movie);
-            return movie;
         }
 
         private Movie[] Find(SearchQuery query)

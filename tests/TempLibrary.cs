@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using MovieModel.Common;
 using MovieModel.FileSystem;
+using MovieModel.Model;
 
 namespace MovieBuddy.Tests
 {
@@ -26,6 +28,20 @@ namespace MovieBuddy.Tests
             var manager = new FileSystemManager(Manager.Directory);
             manager.Load(new ProgressWatcher());
             return manager;
+        }
+
+        /// <summary>
+        /// Adds a movie the way the New Movie dialog does, with new tags, people and companies.
+        /// </summary>
+        public Movie AddMovie(string name, string description, string[] tags, string[] people, string[] companies)
+        {
+            Func<string, Tuple<int?, string>> named = n => Tuple.Create<int?, string>(null, n);
+            var movie = Movie.CreateNewMovie(name);
+            var parts = Manager.GetAndAddPeople(people.Select(named)).Select(p => new MoviePart(p, Role.Actor, movie)).ToList();
+            movie.Update(name, null, null, 1999, 136, description, Manager.GetAndAddTags(tags.Select(named)),
+                Manager.GetAndAddCompanies(companies.Select(named)), parts, MakeFile(name + ".avi"));
+            Manager.AddMovie(movie);
+            return movie;
         }
 
         public FileInfo MakeFile(string relativePath)

@@ -75,7 +75,6 @@ public class ItemListItem<T> : UserControl where T : MovieItem<T>, new()
             Item.ItemUpdated += updated;
         };
         Unloaded += (s, e) => Item.ItemUpdated -= updated;
-        SetFields();
     }
 
     private void SetFields()
