@@ -116,7 +116,7 @@ namespace MovieBuddy.Tests
         }
 
         [Fact]
-        public void ImportedImageGetsAThumbnailAndKeepsOtherItemsPictures()
+        public void ImportedImageGetsAThumbnailKeepsOtherItemsPicturesAndIsCopiedOnce()
         {
             var manager = library.Manager;
             var picture = Path.Combine(library.Root.FullName, "cover.png");
@@ -141,6 +141,10 @@ namespace MovieBuddy.Tests
 
             Assert.True(File.Exists(copy.FullName));
             Assert.True(File.Exists(request.File.FullName));
+
+            var again = new Manager.ThumbnailRequest(null, 61);
+            Assert.Equal(copy.FullName, manager.ImportFile(copy, again).FullName);
+            Assert.True(File.Exists(again.File.FullName));
         }
     }
 }

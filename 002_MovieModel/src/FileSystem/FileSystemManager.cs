@@ -34,7 +34,7 @@ public class FileSystemManager : Manager {
 		FileInfo newImageFile;
 		var fileNameStub = ImageDirectory.FullName + "/" + Path.GetFileNameWithoutExtension(imageFile.Name);
 		// An image already in the image folder is used where it is rather than copied.
-		if (imageFile.Directory.Equals(ImageDirectory)) {
+		if (imageFile.Directory.FullName == ImageDirectory.FullName) {
 			newImageFile = imageFile;
 		} else {
 			newImageFile = ChooseImageFilename (fileNameStub, imageFile.Extension);

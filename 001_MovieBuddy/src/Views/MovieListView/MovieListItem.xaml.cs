@@ -28,10 +28,15 @@ public partial class MovieListItem : UserControl
         image = new Image();
         SetFields();
         movieUpdateHandler = MovieUpdated;
-        // Unsubscribes on Unloaded so the movie's event no longer keeps this control alive; the
-        // same delegate instance is used for both add and remove.
+        // Subscribes on Loaded, catching up on edits made while unloaded, and unsubscribes on
+        // Unloaded so the movie's event no longer keeps this control alive; the same delegate
+        // instance is used for both add and remove.
         this.Unloaded += (sender, args) => ((MovieItem<Movie>)Movie).ItemUpdated -= movieUpdateHandler;
-        ((MovieItem<Movie>)Movie).ItemUpdated += movieUpdateHandler;
+        this.Loaded += (sender, args) =>
+        {
+            SetFields();
+            ((MovieItem<Movie>)Movie).ItemUpdated += movieUpdateHandler;
+        };
     }
 
     private void MovieUpdated(object sender, ItemUpdatedEventArgs<MovieItem<Movie>> e)
