@@ -19,11 +19,6 @@ namespace MovieBuddy.Tests
             library.Dispose();
         }
 
-        private static Tuple<int?, string> New(string name)
-        {
-            return Tuple.Create<int?, string>(null, name);
-        }
-
         [Fact]
         public void NewLibraryLoadsEmpty()
         {
@@ -58,11 +53,11 @@ namespace MovieBuddy.Tests
         public void AddedMovieIsOnDiskWithItsFields()
         {
             var manager = library.Manager;
-            var existing = manager.GetAndAddTags(new[] { New("Sci-Fi") }).Single();
+            var existing = manager.GetAndAddTags(new[] { TempLibrary.New("Sci-Fi") }).Single();
             var movie = Movie.CreateNewMovie("The Matrix");
-            var tags = manager.GetAndAddTags(new[] { Tuple.Create<int?, string>(existing.Id, "Sci-Fi"), New("Action") });
-            var people = manager.GetAndAddPeople(new[] { New("Keanu Reeves") }).Select(p => new MoviePart(p, Role.Actor, movie));
-            var companies = manager.GetAndAddCompanies(new[] { New("Warner") });
+            var tags = manager.GetAndAddTags(new[] { Tuple.Create<int?, string>(existing.Id, "Sci-Fi"), TempLibrary.New("Action") });
+            var people = manager.GetAndAddPeople(new[] { TempLibrary.New("Keanu Reeves") }).Select(p => new MoviePart(p, Role.Actor, movie));
+            var companies = manager.GetAndAddCompanies(new[] { TempLibrary.New("Warner") });
             var file = library.MakeFile("matrix.avi");
             movie.Update("The Matrix", null, null, 1999, 136, "Red pill", tags, companies, people, file);
             manager.AddMovie(movie);
@@ -135,15 +130,13 @@ namespace MovieBuddy.Tests
                 Assert.Equal(122, thumb.Width);
             }
 
-            var tag = manager.GetAndAddTags(new[] { New("Drama") }).Single();
+            var tag = manager.GetAndAddTags(new[] { TempLibrary.New("Drama") }).Single();
             tag.Update("Drama", copy.FullName, request.File.FullName);
-            manager.ImportFile(new FileInfo(picture), new Manager.ThumbnailRequest(null, 61));
+            var again = new Manager.ThumbnailRequest(null, 61);
+            Assert.Equal(copy.FullName, manager.ImportFile(copy, again).FullName);
 
             Assert.True(File.Exists(copy.FullName));
             Assert.True(File.Exists(request.File.FullName));
-
-            var again = new Manager.ThumbnailRequest(null, 61);
-            Assert.Equal(copy.FullName, manager.ImportFile(copy, again).FullName);
             Assert.True(File.Exists(again.File.FullName));
         }
     }

@@ -31,15 +31,22 @@ namespace MovieBuddy.Tests
         }
 
         /// <summary>
+        /// A tag, person or company by name alone, made new by GetAndAdd*.
+        /// </summary>
+        public static Tuple<int?, string> New(string name)
+        {
+            return Tuple.Create<int?, string>(null, name);
+        }
+
+        /// <summary>
         /// Adds a movie the way the New Movie dialog does, with new tags, people and companies.
         /// </summary>
         public Movie AddMovie(string name, string description, string[] tags, string[] people, string[] companies)
         {
-            Func<string, Tuple<int?, string>> named = n => Tuple.Create<int?, string>(null, n);
             var movie = Movie.CreateNewMovie(name);
-            var parts = Manager.GetAndAddPeople(people.Select(named)).Select(p => new MoviePart(p, Role.Actor, movie)).ToList();
-            movie.Update(name, null, null, 1999, 136, description, Manager.GetAndAddTags(tags.Select(named)),
-                Manager.GetAndAddCompanies(companies.Select(named)), parts, MakeFile(name + ".avi"));
+            var parts = Manager.GetAndAddPeople(people.Select(New)).Select(p => new MoviePart(p, Role.Actor, movie)).ToList();
+            movie.Update(name, null, null, 1999, 136, description, Manager.GetAndAddTags(tags.Select(New)),
+                Manager.GetAndAddCompanies(companies.Select(New)), parts, MakeFile(name + ".avi"));
             Manager.AddMovie(movie);
             return movie;
         }

@@ -26,7 +26,6 @@ public partial class MovieListItem : UserControl
         InitializeComponent();
         Movie = movie;
         image = new Image();
-        SetFields();
         movieUpdateHandler = MovieUpdated;
         // Subscribes on Loaded, catching up on edits made while unloaded, and unsubscribes on
         // Unloaded so the movie's event no longer keeps this control alive; the same delegate
