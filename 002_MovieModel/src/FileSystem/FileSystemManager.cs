@@ -42,7 +42,7 @@ public class FileSystemManager : Manager {
 		}
 		
 		// Create the thumbnail
-		var desImage = Image.FromFile(newImageFile.FullName);
+		using var desImage = Image.FromFile(newImageFile.FullName);
 		// Width over height. For 800x600 this is about 1.333, so a height-only request of 150
 		// gives a width of 200.
 		var ratio = (double)desImage.Width / (double)desImage.Height;
@@ -53,7 +53,7 @@ public class FileSystemManager : Manager {
 			// added if that name is taken.
 			var thumbFileName = fileNameStub + "_thumb_" + thumbWidth + "x" + thumbHeight;
 			var thumbFile = ChooseImageFilename(thumbFileName, ".jpg");
-			var thumbImage = desImage.GetThumbnailImage(thumbWidth, thumbHeight, () => false, System.IntPtr.Zero);
+			using var thumbImage = desImage.GetThumbnailImage(thumbWidth, thumbHeight, () => false, System.IntPtr.Zero);
 			thumbImage.Save(thumbFile.FullName, ImageFormat.Jpeg);
 			thumb.File = thumbFile;
 		}
