@@ -17,7 +17,7 @@ namespace MovieBuddy.Tests
         }
 
         [Fact]
-        public void DetectionPassAddsOnlyNewVideosWithCleanTitles()
+        public void DetectionPassAddsOnlyNewVideosWithCleanTitlesAndSkipsAMissingFolder()
         {
             var known = library.MakeFile("videos/known.avi");
             var movie = Movie.CreateNewMovie("Known");
@@ -34,6 +34,7 @@ namespace MovieBuddy.Tests
                 var folder = Path.Combine(library.Root.FullName, "videos");
                 detector.DetectionPass(folder);
                 detector.DetectionPass(folder);
+                detector.DetectionPass(Path.Combine(library.Root.FullName, "gone"));
             }
             finally
             {

@@ -105,7 +105,8 @@ namespace MovieBuddy.Dialogs
             internal void Run()
             {
                 process.WaitForExit();
-                dialog.playingMovies.Remove(movieItem.Movie);
+                lock (dialog.playingMovies) dialog.playingMovies.Remove(movieItem.Movie);
+                process.Dispose();
                 // This runs off the UI thread, so item and dialog state change only through their
                 // dispatchers.
                 movieItem.Dispatcher.Invoke(new System.Action(() => movieItem.Bold = false));
@@ -165,11 +166,21 @@ namespace MovieBuddy.Dialogs
             {
                 pi = new ProcessStartInfo(movie.MovieFile.FullName) { UseShellExecute = true };
             }
-            Process process = Process.Start(pi);
+            Process process;
+            try
+            {
+                process = Process.Start(pi);
+            }
+            catch (Win32Exception ex)
+            {
+                // A missing movie file or player is reported, and nothing plays.
+                MessageBox.Show(ex.Message);
+                return;
+            }
             // A null process gives nothing to wait on, so this movie will not advance to the next
             // one.
             if (process == null) return;
-            playingMovies[movie] = process;
+            lock (playingMovies) playingMovies[movie] = process;
             var tw = new WaiterThread(item, process, this);
             // Background, so a waiting thread never keeps the application alive.
             new Thread(tw.Run) { IsBackground = true }.Start();

@@ -28,9 +28,13 @@ namespace MovieBuddy.Helpers {
 
 		/// <summary>
 		/// Full paths of files already in the catalog; filled from manager.Movies at start and kept
-		/// in step by the added/removed handlers.
+		/// in step by the added/removed handlers. Read by the detector thread, so used under its lock.
 		/// </summary>
 		private readonly HashSet<string> usedMovieFiles = new HashSet<string>();
+		/// <summary>
+		/// The thread that made the detector, which uses the manager; found movies are added there.
+		/// </summary>
+		private readonly SynchronizationContext owner = SynchronizationContext.Current ?? new SynchronizationContext();
 		private volatile bool shutdown = false;
 		
 		public MovieDetector(Manager manager) {
@@ -63,11 +67,11 @@ namespace MovieBuddy.Helpers {
 				}
 			}
 
-			usedMovieFiles.Remove(e.RemovedItem.MovieFile.FullName);
+			lock (usedMovieFiles) usedMovieFiles.Remove(e.RemovedItem.MovieFile.FullName);
 		}
 
 		private void ManagerMovieAdded(object sender, ItemAddedEventArgs<Movie> e) {
-			usedMovieFiles.Add(e.AddedItem.MovieFile.FullName);
+			lock (usedMovieFiles) usedMovieFiles.Add(e.AddedItem.MovieFile.FullName);
 		}
 
 		internal static string GetMovieTitleFromFile(FileInfo file) {
@@ -119,7 +123,13 @@ namespace MovieBuddy.Helpers {
 		}
 	
 		public void DetectionPass(string dir) {
-			var files = Directory.EnumerateFiles(dir);
+			IEnumerable<string> files;
+			try {
+				files = Directory.EnumerateFiles(dir);
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+				// A missing or unreadable folder is skipped, so the detector thread goes on.
+				return;
+			}
 
 			var validExtensions = new HashSet<string>();
 			foreach (var e in MovieConstants.MovieExtensions)
@@ -128,7 +138,9 @@ namespace MovieBuddy.Helpers {
 			foreach (var file in files) {
 				var wholePath = Path.Combine(dir, file);
 
-				if (usedMovieFiles.Contains(wholePath)) {
+				bool used;
+				lock (usedMovieFiles) used = usedMovieFiles.Contains(wholePath);
+				if (used) {
 					continue;
 				} else {
 					var fileInfo = new FileInfo(file);
@@ -137,9 +149,9 @@ namespace MovieBuddy.Helpers {
 						//we got a movie file, woo!
 						var m = Movie.CreateNewMovie(GetMovieTitleFromFile(fileInfo));
 						// Attaching fileInfo here is what lets the MovieAdded handler record the
-						// path once AddMovie runs.
+						// path once AddMovie runs. It runs on the owner thread, and this pass waits for it.
 						m.Update(m.Name, null, null, null, null, null, new Tag[] { }, new Company[] { }, new MoviePart[] { }, fileInfo);
-						manager.AddMovie(m);
+						owner.Send(_ => manager.AddMovie(m), null);
 					}
 				}
 			}

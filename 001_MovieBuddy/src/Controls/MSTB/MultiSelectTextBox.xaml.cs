@@ -112,6 +112,8 @@ namespace MovieBuddy.Controls.MSTB
         private void AddItemInTextBox()
         {
             var newText = textBox.Text.Trim();
+            // Blank text makes no item.
+            if (newText == "") return;
 
             // check if we have an Id mapped to this item
             MultiSelectTextBoxItem itemtoAdd = null;

@@ -53,9 +53,9 @@ public abstract class AbstractTriView<T> : TriView, IMovieBuddyViewController<Ab
             // only refilter the movies.
             if (currentSearch == value) return;
             currentSearch = value;
-            // A blank search lists every item; otherwise only items occurring in movies that match
-            // the search.
-            ItemList.Items = currentSearch.IsBlank
+            // A null or blank search lists every item; otherwise only items occurring in movies
+            // that match the search.
+            ItemList.Items = currentSearch == null || currentSearch.IsBlank
                 ? AllItems
                 : ItemsInMovies(Manager.Movies.Values.Where(m => value == null || m.Matches(currentSearch)));
         }

@@ -34,7 +34,7 @@ namespace MovieBuddy.Views.TriViews
 
             // Only the free text carries over; any other criteria in the incoming query are
             // dropped.
-            return new SearchQuery { Free = query.Free, People = people };
+            return new SearchQuery { Free = query?.Free, People = people };
         }
 
         protected override IEnumerable<Person> AllItems { get { return Manager.People.Values; } }

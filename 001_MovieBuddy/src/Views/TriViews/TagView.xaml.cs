@@ -32,7 +32,7 @@ namespace MovieBuddy.Views.TriViews
                 tags = null;
 
             // Only the free text carries over from the incoming query.
-            return new SearchQuery { Free = query.Free, Tags = tags };
+            return new SearchQuery { Free = query?.Free, Tags = tags };
         }
 
         protected override IEnumerable<Tag> AllItems { get { return Manager.Tags.Values; } }
