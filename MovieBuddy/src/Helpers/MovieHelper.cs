@@ -102,9 +102,7 @@ namespace MovieBuddy.Helpers {
 				}
 			}
 
-			title = pieces.JoinString(" ");
-
-			return title;
+			return pieces.JoinString(" ");
 		}
 
 		private void DetectVideos() {

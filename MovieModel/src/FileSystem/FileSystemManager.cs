@@ -45,7 +45,7 @@ public class FileSystemManager : Manager {
 		using var desImage = Image.FromFile(newImageFile.FullName);
 		// Width over height. For 800x600 this is about 1.333, so a height-only request of 150
 		// gives a width of 200.
-		var ratio = (double)desImage.Width / (double)desImage.Height;
+		var ratio = (double)desImage.Width / desImage.Height;
 		foreach (var thumb in thumbnails) {
 			var thumbWidth = thumb.Width ?? (int)(thumb.Height.Value * ratio);
 			var thumbHeight = thumb.Height ?? (int)(thumb.Width / ratio);

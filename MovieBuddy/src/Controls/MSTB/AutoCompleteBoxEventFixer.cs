@@ -14,7 +14,7 @@ namespace MovieBuddy.Controls.MSTB
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (!IsDropDownOpen && (e.Key == Key.Return || e.Key == Key.Return || e.Key == Key.Back))
+            if (!IsDropDownOpen && (e.Key == Key.Return || e.Key == Key.Back))
             {
                 base.OnKeyDown(e);
                 // Clearing Handled lets the key keep routing upward even though the base box

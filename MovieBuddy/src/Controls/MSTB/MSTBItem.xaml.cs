@@ -33,8 +33,7 @@ namespace MovieBuddy.Controls.MSTB
             this.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
             Rect r = new Rect(label1.DesiredSize);
             this.Arrange(r);
-            double result = r.Width;
-            this.Width = result + 20;
+            this.Width = r.Width + 20;
             return Width;
         }
 

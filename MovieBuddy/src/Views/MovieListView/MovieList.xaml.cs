@@ -65,7 +65,7 @@ public partial class MovieList : UserControl, ISearchAcceptor
             while (movIndex < movies.Count || ourIndex < listView.Items.Count)
             {
                 MovieListItem? ourItem = (ourIndex >= listView.Items.Count ? null : (MovieListItem?)listView.Items[ourIndex]);
-                Movie? theirItem = movIndex >= movies.Count ? null : ((Movie)movies[movIndex]);
+                Movie? theirItem = movIndex >= movies.Count ? null : movies[movIndex];
                 // New movies exhausted: every remaining entry is removed; ourIndex stays put
                 // because RemoveAt shifts the next entry into place.
                 if (theirItem == null)

@@ -30,11 +30,11 @@ public partial class MovieListItem : UserControl
         // Subscribes on Loaded, catching up on edits made while unloaded, and unsubscribes on
         // Unloaded so the movie's event no longer keeps this control alive; the same delegate
         // instance is used for both add and remove.
-        this.Unloaded += (sender, args) => ((MovieItem<Movie>)Movie).ItemUpdated -= movieUpdateHandler;
+        this.Unloaded += (sender, args) => Movie.ItemUpdated -= movieUpdateHandler;
         this.Loaded += (sender, args) =>
         {
             SetFields();
-            ((MovieItem<Movie>)Movie).ItemUpdated += movieUpdateHandler;
+            Movie.ItemUpdated += movieUpdateHandler;
         };
     }
 

@@ -26,7 +26,7 @@ namespace MovieBuddy.Views.TriViews
 
         protected override SearchQuery ApplySelectionFilter(SearchQuery query)
         {
-            var people = ItemList.SelectedItems.Select(i => i.Item).Cast<Person>().ToList();
+            var people = ItemList.SelectedItems.Select(i => i.Item).ToList();
 
             // An empty selection becomes null so the query applies no people filter at all.
             if (!people.Any())

@@ -25,7 +25,7 @@ namespace MovieBuddy.Views.TriViews
 
         protected override SearchQuery ApplySelectionFilter(SearchQuery query)
         {
-            var tags = ItemList.SelectedItems.Select(i => i.Item).Cast<Tag>().ToList();
+            var tags = ItemList.SelectedItems.Select(i => i.Item).ToList();
 
             // An empty selection becomes null so the query applies no tag filter.
             if (!tags.Any())

@@ -16,15 +16,15 @@ namespace MovieModel.Model.Common
     }
 
     /// <summary>
-    /// Carries the removed item; the constructor parameter name does not match what it holds.
+    /// Carries the removed item.
     /// </summary>
     public class ItemRemovedEventArgs<T> : EventArgs
     {
         public readonly T RemovedItem;
 
-        public ItemRemovedEventArgs(T addedItem)
+        public ItemRemovedEventArgs(T removedItem)
         {
-            RemovedItem = addedItem;
+            RemovedItem = removedItem;
         }
     }
 
